@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class RatingButton : MonoBehaviour
+{
+    public void Rate()
+    {
+        PlayerPrefs.SetInt(PlayerPrefKeys.Rated, 1);
+        PlayerPrefs.Save();
+    }
+}
