@@ -46,7 +46,7 @@ public class UIEditorCategory : MonoBehaviour
 
 		if (levelEditor.placementMode == PlacementMode.Tile)
 		{
-			var category = levelEditor.inventory.GetCategory(tile.type);
+			var category = levelEditor.inventory.GetCategory((int)tile.type);
 
 			if (category.GetItemCount() > 1)
 			{

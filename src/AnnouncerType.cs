@@ -1,0 +1,5 @@
+public enum AnnouncerType
+{
+    Benjamin,
+    Zira
+}

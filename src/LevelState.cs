@@ -1,0 +1,6 @@
+public enum LevelState
+{
+    Locked,
+    Unlocked,
+    New
+}

@@ -1,0 +1,5 @@
+public enum PlacementMode
+{
+    Tile = 0,
+    Object = 1
+}

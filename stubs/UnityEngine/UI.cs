@@ -1,0 +1,213 @@
+// Stand-in for the engine's UI components (UnityEngine.UI), as plain state: nothing is drawn.
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public Material material;
+        public bool raycastTarget = true;
+        public RectTransform rectTransform => (RectTransform)transform;
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+    }
+
+    public class Image : Graphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Sprite sprite;
+        public Sprite overrideSprite;
+        public Type type;
+        public float fillAmount = 1;
+        public bool preserveAspect;
+    }
+
+    public class RawImage : Graphic { public Texture texture; }
+
+    public struct ColorBlock
+    {
+        public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
+        public float colorMultiplier, fadeDuration;
+        public static ColorBlock defaultColorBlock => new ColorBlock
+        {
+            normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f),
+            selectedColor = new Color(0.96f, 0.96f, 0.96f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f), colorMultiplier = 1, fadeDuration = 0.1f,
+        };
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+        public ColorBlock colors = ColorBlock.defaultColorBlock;
+        public Graphic targetGraphic;
+        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+        private bool isOnValue;
+        private ToggleGroup groupValue;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public ToggleGroup group
+        {
+            get => groupValue;
+            set { groupValue?.toggles.Remove(this); groupValue = value; value?.toggles.Add(this); if (isOnValue) { value?.NotifyToggleOn(this); } }
+        }
+        /// <summary>Turning it on turns the rest of its group off; a change raises onValueChanged.</summary>
+        public bool isOn
+        {
+            get => isOnValue;
+            set
+            {
+                if (isOnValue == value) { return; }
+                if (!value && groupValue != null && !groupValue.allowSwitchOff && !groupValue.switching && groupValue.ActiveCount() == 1) { return; }
+                isOnValue = value;
+                if (value) { groupValue?.NotifyToggleOn(this); }
+                onValueChanged.Invoke(value);
+            }
+        }
+        public void SetIsOnWithoutNotify(bool value) { isOnValue = value; }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
+        internal bool switching;
+        public bool allowSwitchOff;
+
+        internal int ActiveCount() { int n = 0; foreach (var t in toggles) { if (t.isOn) { n++; } } return n; }
+        public void RegisterToggle(Toggle toggle) { if (!toggles.Contains(toggle)) { toggles.Add(toggle); } }
+        public void UnregisterToggle(Toggle toggle) { toggles.Remove(toggle); }
+        public void NotifyToggleOn(Toggle toggle)
+        {
+            switching = true;
+            foreach (var t in toggles.ToArray()) { if (t != toggle) { t.isOn = false; } }
+            switching = false;
+        }
+        public bool AnyTogglesOn() => ActiveCount() > 0;
+        public IEnumerable<Toggle> ActiveToggles() => toggles.FindAll(t => t.isOn);
+        public void SetAllTogglesOff()
+        {
+            switching = true;
+            foreach (var t in toggles.ToArray()) { t.isOn = false; }
+            switching = false;
+        }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        public class ScrollEvent : UnityEvent<float> { }
+        private float valueValue;
+        public float size = 1;
+        public int numberOfSteps;
+        public ScrollEvent onValueChanged = new ScrollEvent();
+        public float value { get => valueValue; set { float v = Mathf.Clamp01(value); if (v != valueValue) { valueValue = v; onValueChanged.Invoke(v); } } }
+    }
+
+    public class Slider : Selectable
+    {
+        public class SliderEvent : UnityEvent<float> { }
+        public float minValue, maxValue = 1, value;
+        public SliderEvent onValueChanged = new SliderEvent();
+    }
+
+    public class Shadow : UIBehaviour
+    {
+        public Color effectColor = new Color(0, 0, 0, 0.5f);
+        public Vector2 effectDistance = new Vector2(1, -1);
+    }
+
+    public class Outline : Shadow { }
+
+    public class LayoutElement : UIBehaviour { public float preferredWidth, preferredHeight; }
+}
+
+namespace UnityEngine
+{
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+        public bool ignoreParentGroups;
+    }
+
+    public class Canvas : Behaviour { public int sortingOrder; }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour { }
+
+    /// <summary>Routes no device input here; the game turns it off to block input.</summary>
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current => Object.FindObjectOfType<EventSystem>();
+        public GameObject currentSelectedGameObject { get; private set; }
+        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public class UnityEvent
+    {
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+        public void RemoveAllListeners() { listeners.Clear(); }
+        public void Invoke() { foreach (var l in listeners.ToArray()) { l(); } }
+    }
+
+    public class UnityEvent<T0>
+    {
+        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
+        public void RemoveAllListeners() { listeners.Clear(); }
+        public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) { l(arg0); } }
+    }
+}
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled }
+
+    /// <summary>Sends nothing; keeps each event it was given, for the host to read.</summary>
+    public static class Analytics
+    {
+        public static readonly List<KeyValuePair<string, object>> sent = new List<KeyValuePair<string, object>>();
+
+        static Analytics() { Engine.reset += () => sent.Clear(); }
+
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
+        {
+            sent.Add(new KeyValuePair<string, object>(customEventName, eventData));
+            return AnalyticsResult.Ok;
+        }
+        public static AnalyticsResult Transaction(string productId, decimal amount, string currency, string receiptPurchaseData, string signature)
+        {
+            sent.Add(new KeyValuePair<string, object>(productId, amount));
+            return AnalyticsResult.Ok;
+        }
+    }
+}

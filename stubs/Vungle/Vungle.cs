@@ -1,0 +1,78 @@
+// Stand-in for the video-ad SDK: no ads are shown; every ad played ends at once as a completed view.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Vungle
+{
+    private static bool initialized;
+
+    /// <summary>Raised when an ad ends.</summary>
+    public static event Action<AdFinishedEventArgs> onAdFinishedEvent;
+
+    static Vungle()
+    {
+        Engine.reset += () =>
+        {
+            initialized = false;
+            onAdFinishedEvent = null;
+            SoundEnabled = true;
+            IsPaused = false;
+            AdsPlayed = 0;
+        };
+    }
+
+    /// <summary>The last value given to setSoundEnabled.</summary>
+    public static bool SoundEnabled { get; private set; } = true;
+
+    /// <summary>True between onPause and onResume.</summary>
+    public static bool IsPaused { get; private set; }
+
+    /// <summary>How many ads playAdWithOptions has played.</summary>
+    public static int AdsPlayed { get; private set; }
+
+    /// <summary>Starts the SDK with the app id of each platform.</summary>
+    public static void init(params string[] appIds)
+    {
+        initialized = true;
+    }
+
+    public static void setLogEnable(bool enabled)
+    {
+    }
+
+    /// <summary>True once init has run.</summary>
+    public static bool isAdvertAvailable()
+    {
+        return initialized;
+    }
+
+    public static void setSoundEnabled(bool enabled)
+    {
+        SoundEnabled = enabled;
+    }
+
+    /// <summary>Plays an ad; it ends at once and onAdFinishedEvent reports a completed view.</summary>
+    public static void playAdWithOptions(Dictionary<string, object> options)
+    {
+        AdsPlayed++;
+        onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { IsCompletedView = true });
+    }
+
+    public static void onPause()
+    {
+        IsPaused = true;
+    }
+
+    public static void onResume()
+    {
+        IsPaused = false;
+    }
+}
+
+/// <summary>How an ad ended.</summary>
+public class AdFinishedEventArgs : EventArgs
+{
+    /// <summary>True when the ad was watched to the end.</summary>
+    public bool IsCompletedView { get; set; }
+}
