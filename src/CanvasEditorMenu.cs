@@ -17,7 +17,7 @@ public class CanvasEditorMenu : MonoBehaviour {
     }
 
     public void OnMenuClick() {
-        
+        SceneManager.LoadScene(GameManager.SceneMenuHome, LoadSceneMode.Single);
     }
     public void OnTestClick() {
         // The layout is handed over in memory, so the loader scene can play the unsaved level.

@@ -27,10 +27,12 @@ public abstract class TestHost : IDisposable
         GameManager.gameData = null;
         GameManager.gameMode = default;
         GameManager.levelJson = null;
+        GameManager.firstLaunch = false;
         GameManager.levelStatistics = new LevelStatistics();
         SetStatic(typeof(IAPManager), "m_StoreController", null);
         SetStatic(typeof(IAPManager), "m_StoreExtensionProvider", null);
         SetStatic(typeof(IAPManager), "products", null);
+        SetStatic(typeof(IAPManager), "callbackPurchaseAndroid", null);
         ((System.Collections.IDictionary)typeof(IAPManager).GetField("grantedConsumableTransactionIds", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         SetStatic(typeof(BannerAdManager), "actionCount", 0);
         BuddySelector.keyBuddy = PlayerPrefKeys.BuddyId;

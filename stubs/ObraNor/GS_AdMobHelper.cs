@@ -16,6 +16,8 @@ namespace ObraNor
         public bool bannerShown;
         /// <summary>How many times Support was called.</summary>
         public int supportRequests;
+        /// <summary>Test hook: while true every call throws, as a failing ad service does.</summary>
+        public bool failing;
 
         static GS_AdMobHelper()
         {
@@ -26,17 +28,20 @@ namespace ObraNor
 
         public void CacheInterstitial()
         {
+            Fail();
             interstitialCached = true;
         }
 
         public bool hasInterstitial()
         {
+            Fail();
             return interstitialCached;
         }
 
         /// <summary>Shows the cached interstitial and uses it up; without one nothing is shown.</summary>
         public void ShowInterstitial()
         {
+            Fail();
             if (!interstitialCached)
             {
                 return;
@@ -47,18 +52,29 @@ namespace ObraNor
 
         public void ShowBanner()
         {
+            Fail();
             bannerShown = true;
         }
 
         public void HideBanner()
         {
+            Fail();
             bannerShown = false;
         }
 
         /// <summary>The helper's support link; only counted here.</summary>
         public void Support()
         {
+            Fail();
             supportRequests++;
+        }
+
+        private void Fail()
+        {
+            if (failing)
+            {
+                throw new System.InvalidOperationException("The ad service failed.");
+            }
         }
     }
 }

@@ -143,7 +143,10 @@ namespace UnityEngine
             while (!done && stack.Count > 0)
             {
                 var top = stack.Peek();
-                if (!top.MoveNext())
+                bool more = top.MoveNext();
+                // Stopped during its own step (e.g. it deactivated its object): it ends there.
+                if (done) { return; }
+                if (!more)
                 {
                     stack.Pop();
                     continue;

@@ -19,6 +19,7 @@ public static class Vungle
             SoundEnabled = true;
             IsPaused = false;
             AdsPlayed = 0;
+            completeViews = true;
         };
     }
 
@@ -30,6 +31,9 @@ public static class Vungle
 
     /// <summary>How many ads playAdWithOptions has played.</summary>
     public static int AdsPlayed { get; private set; }
+
+    /// <summary>Test hook: whether the ads played end as completed views (true after a reset).</summary>
+    public static bool completeViews = true;
 
     /// <summary>Starts the SDK with the app id of each platform.</summary>
     public static void init(params string[] appIds)
@@ -52,11 +56,11 @@ public static class Vungle
         SoundEnabled = enabled;
     }
 
-    /// <summary>Plays an ad; it ends at once and onAdFinishedEvent reports a completed view.</summary>
+    /// <summary>Plays an ad; it ends at once and onAdFinishedEvent reports whether it was completed (completeViews).</summary>
     public static void playAdWithOptions(Dictionary<string, object> options)
     {
         AdsPlayed++;
-        onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { IsCompletedView = true });
+        onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { IsCompletedView = completeViews });
     }
 
     public static void onPause()
