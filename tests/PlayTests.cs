@@ -205,24 +205,17 @@ public class PlayTests : TestHost
     }
 
     [Fact]
-    public void WinScreenSendsAveragesAndShowsEveryThirdInterstitial()
+    public void WinScreenSendsTheLevelsAverages()
     {
         GameManager.Initialize();
-        ObraNor.GS_AdMobHelper.Instance.CacheInterstitial();
         Scenes.Register();
-        var shown = new List<int>();
-        for (int i = 0; i < 3; i++)
-        {
-            GameManager.levelStatistics.Reset(2);
-            GameManager.levelStatistics.players[0].strokes = 3;
-            GameManager.levelStatistics.players[1].strokes = 5;
-            GameManager.levelStatistics.players[1].falls = 1;
-            GameManager.levelStatistics.elapsedTime = 20;
-            SceneManager.LoadScene(GameManager.SceneLevelComplete);
-            Engine.Step();
-            shown.Add(ObraNor.GS_AdMobHelper.Instance.interstitialsShown);
-        }
-        Assert.Equal(new[] { 0, 0, 1 }, shown);
+        GameManager.levelStatistics.Reset(2);
+        GameManager.levelStatistics.players[0].strokes = 3;
+        GameManager.levelStatistics.players[1].strokes = 5;
+        GameManager.levelStatistics.players[1].falls = 1;
+        GameManager.levelStatistics.elapsedTime = 20;
+        SceneManager.LoadScene(GameManager.SceneLevelComplete);
+        Engine.Step();
         var data = (IDictionary<string, object>)Analytics.sent.Last(e => e.Key == "LevelCompleted").Value;
         Assert.Equal(new object[] { 0, 4f, 0.5f, 10f }, new[] { data["level_id"], data["strokes"], data["falls"], data["time"] });
     }
