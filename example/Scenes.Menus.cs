@@ -126,10 +126,7 @@ public static partial class Scenes
     {
         var buddy = parent == null ? Engine.Prefab(name) : new GameObject(name);
         if (parent != null) { buddy.transform.SetParent(parent, false); }
-        var model = new GameObject("Model");
-        model.transform.SetParent(buddy.transform, false);
-        model.AddComponent<MeshRenderer>();
-        model.AddComponent<Animator>();
+        LevelPart("Model", buddy.transform, typeof(MeshRenderer), typeof(Animator));
         var customizer = buddy.AddComponent<PlayerCustomizer>();
         customizer.displayName = name;
         customizer.skins = new[] { new Material { name = name + "Skin0" }, new Material { name = name + "Skin1" } };
@@ -147,9 +144,7 @@ public static partial class Scenes
 
     private static T MenuPart<T>(string name, Transform parent) where T : Component
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        return go.AddComponent<T>();
+        return LevelPart(name, parent, typeof(T)).GetComponent<T>();
     }
 
     private static GameObject[] MenuObjects(string name, int count, Transform parent)
