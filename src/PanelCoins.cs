@@ -9,7 +9,7 @@ public class PanelCoins : MonoBehaviour
 	public GameObject buttonMore;
 	public AnimatedButton buttonCoin;
 
-	int lastCoins;
+	int lastCoins = -1;
 
 	void Start()
 	{

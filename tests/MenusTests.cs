@@ -321,8 +321,9 @@ public class MenusTests : TestHost
             GameManager.Initialize();
             var panel = Make("PanelCoins", null, typeof(PanelCoins)).GetComponent<PanelCoins>();
             panel.labelCoins = Make("LabelCoins", panel.transform, typeof(Text)).GetComponent<Text>();
+            GameManager.gameData.coins = 0;
             Engine.Step();
-            Assert.Equal("50", panel.labelCoins.text);
+            Assert.Equal("0", panel.labelCoins.text);
             GameManager.gameData.coins = 1234567;
             Engine.Step();
             Assert.Equal("1,234,567", panel.labelCoins.text);
