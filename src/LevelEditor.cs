@@ -264,7 +264,11 @@ public class LevelEditor : MonoBehaviour {
     // count stays correct.
     if (tile.HasObject) {
       LevelEditorObject placed = inventory.GetObject(tile.idObj);
-      if (!placed.CanBePlacedOn(tile)) {
+      // The object itself does not count against its own limit here.
+      placed.DecreaseCount();
+      bool valid = placed.CanBePlacedOn(tile);
+      placed.IncreaseCount();
+      if (!valid) {
         DeleteObject(tile, tile.idObj);
       }
     }

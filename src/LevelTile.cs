@@ -713,8 +713,8 @@ public class LevelTile
 	/// </summary>
 	public LevelTileData Save()
 	{
-		// Check empty tile
-		if (IsEmpty && !HasObject) {
+		// Check empty tile; a blocked cell is kept so Load blocks it again
+		if (IsEmpty && !HasObject && !IsBlocked) {
 			// Ignore
 			return null;
 		}

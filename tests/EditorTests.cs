@@ -223,6 +223,8 @@ public class EditorTests : TestHost
         Assert.Equal("Slope1 0", Shape(5, 5));
         Assert.True(At(5, 5, 1).IsBlocked);
         Assert.False(At(5, 5, 2).IsBlocked);
+        editor.Load(editor.Save());
+        Assert.True(At(5, 5, 1).IsBlocked);
         Act(5, 4, 1);
         Act(5, 5, 1);
         Assert.Equal(new[] { "End 0", "End 0" }, new[] { Shape(5, 5), Shape(5, 5, 1) });
@@ -235,6 +237,9 @@ public class EditorTests : TestHost
         editor.SetPlacementMode(PlacementMode.Object);
         Act(4, 5); Act(6, 5);
         Assert.False(At(6, 5).HasObject);
+        LevelTile tee = At(4, 5);
+        editor.ReplaceTile(tee, tee.type, tee.rotTile, 1);
+        Assert.True(tee.HasObject);
         Act(4, 5); Act(6, 5);
         Engine.Step();
         Assert.Equal(new[] { false, true }, new[] { At(4, 5).HasObject, At(6, 5).HasObject });
