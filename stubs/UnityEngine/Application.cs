@@ -30,7 +30,6 @@ namespace UnityEngine
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         /// <summary>From the machine's culture; the host may set another.</summary>
         public static SystemLanguage systemLanguage = FromCulture(CultureInfo.CurrentUICulture);
-        public static string version = "1.0";
         /// <summary>The last URL the game asked to open (nothing is opened here).</summary>
         public static string openedURL;
 
@@ -50,7 +49,6 @@ namespace UnityEngine
         }
 
         public static void OpenURL(string url) { openedURL = url; }
-        public static void Quit() { }
 
         private static SystemLanguage FromCulture(CultureInfo culture)
         {

@@ -14,7 +14,6 @@ namespace UnityEngine
         public Transform transform => owner.transform;
         public override string name { get => owner.name; set => owner.name = value; }
         public string tag { get => owner.tag; set => owner.tag = value; }
-        public bool CompareTag(string value) => owner.tag == value;
 
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
@@ -80,7 +79,6 @@ namespace UnityEngine
         {
             foreach (var c in Engine.coroutines) { if (c.owner == this) { c.Stop(); } }
         }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -91,21 +89,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-
     public class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
 
     /// <summary>A running coroutine: a stack of iterators and what the top one waits for.</summary>
     public sealed class Coroutine : YieldInstruction
@@ -131,7 +115,6 @@ namespace UnityEngine
             {
                 case WaitForEndOfFrame _: return endOfFrame;
                 case WaitForSeconds _: return !endOfFrame && Time.time >= resumeAt;
-                case WaitForSecondsRealtime _: return !endOfFrame && Time.realtimeSinceStartup >= resumeAt;
                 case Coroutine c: return !endOfFrame && c.done;
                 default: return !endOfFrame;
             }
@@ -155,7 +138,6 @@ namespace UnityEngine
                 if (current is IEnumerator nested) { stack.Push(nested); continue; }
                 wait = current;
                 if (current is WaitForSeconds ws) { resumeAt = Time.time + ws.seconds; }
-                if (current is WaitForSecondsRealtime wr) { resumeAt = Time.realtimeSinceStartup + wr.seconds; }
                 return;
             }
             done = true;

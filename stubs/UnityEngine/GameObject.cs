@@ -40,7 +40,6 @@ namespace UnityEngine
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => !destroyed && !isAsset && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public UnityEngine.SceneManagement.Scene scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-        public bool CompareTag(string value) => tag == value;
 
         #region Components
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -76,7 +75,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (var c in components) { if (c is T t) { return t; } } return default; }
         public Component GetComponent(Type type) { foreach (var c in components) { if (type.IsInstanceOfType(c)) { return c; } } return null; }
-        public Component GetComponent(string type) { foreach (var c in components) { if (c.GetType().Name == type) { return c; } } return null; }
         public T[] GetComponents<T>()
         {
             var list = new List<T>();

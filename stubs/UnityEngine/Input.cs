@@ -5,14 +5,12 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        None = 0, Return = 13, Space = 32,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        F1 = 282,
         Mouse0 = 323, Mouse1, Mouse2,
-        JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
-        JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9
+        JoystickButton4 = 334, JoystickButton5
     }
 
     /// <summary>
@@ -41,7 +39,6 @@ namespace UnityEngine
         public static void SetMouseButton(int button, bool down) { Set(KeyCode.Mouse0 + button, down); }
         public static void PressKey(KeyCode key) { Set(key, true); once.Add(key); }
         public static void PressButton(string name) { Set(name, true); once.Add(name); }
-        public static void PressMouseButton(int button) { PressKey(KeyCode.Mouse0 + button); }
         private static void Set(object input, bool down) { if (down) { held.Add(input); } else { held.Remove(input); } }
 
         internal static void EndFrame()
@@ -61,17 +58,10 @@ namespace UnityEngine
         #endregion
 
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => Down(key);
-        public static bool GetKeyUp(KeyCode key) => Up(key);
-        public static bool GetButton(string buttonName) => held.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => Down(buttonName);
-        public static bool GetButtonUp(string buttonName) => Up(buttonName);
         public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => Down(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => Up(KeyCode.Mouse0 + button);
         private static bool Down(object input) => held.Contains(input) && !heldBefore.Contains(input);
-        private static bool Up(object input) => !held.Contains(input) && heldBefore.Contains(input);
     }
 }

@@ -45,11 +45,6 @@ namespace UnityEngine
             else if (obj is Component c && !(c is Transform)) { c.gameObject.RemoveComponent(c); }
             else { obj.destroyed = true; }
         }
-        public static void DontDestroyOnLoad(Object obj)
-        {
-            var go = obj is Component c ? c.gameObject : obj as GameObject;
-            if (go != null) { go.transform.root.gameObject.persistent = true; }
-        }
         #endregion
 
         #region Find
@@ -120,7 +115,7 @@ namespace UnityEngine
             Transform st = source.transform, dt = go.transform;
             map[st] = dt;
             dt.localPosition = st.localPosition; dt.localRotation = st.localRotation; dt.localScale = st.localScale;
-            if (st is RectTransform sr && dt is RectTransform dr) { dr.anchoredPosition = sr.anchoredPosition; dr.sizeDelta = sr.sizeDelta; }
+            if (st is RectTransform sr && dt is RectTransform dr) { dr.anchoredPosition = sr.anchoredPosition; }
             foreach (var c in source.components)
             {
                 if (c is Transform) { continue; }

@@ -9,11 +9,8 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
-        public Material sharedMaterial;
     }
-    public class SphereCollider : Collider { public float radius = 0.5f; }
-    public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
+    public class SphereCollider : Collider { }
     public class MeshCollider : Collider { public Mesh sharedMesh; }
 
     public class Rigidbody : Component
@@ -28,7 +25,6 @@ namespace UnityEngine
         public float mass = 1;
         public float drag;
         public float angularDrag = 0.05f;
-        public bool useGravity = true;
         public Vector3 angularVelocity;
         public float maxAngularVelocity = 7;
 
@@ -39,9 +35,7 @@ namespace UnityEngine
 
         public bool IsSleeping() => sleeping;
         public void Sleep() { sleeping = true; velocityValue = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { sleeping = false; }
         public void MovePosition(Vector3 value) { position = value; }
-        public void MoveRotation(Quaternion value) { rotation = value; }
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (kinematic) { return; }
@@ -84,8 +78,6 @@ namespace UnityEngine
             hitInfo = default;
             return false;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -1) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = -1) => false;
 
         internal static void Simulate(float dt)
         {
@@ -115,7 +107,6 @@ namespace UnityEngine
             names.Add(layerName);
             return names.Count - 1;
         }
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] ?? "" : "";
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;

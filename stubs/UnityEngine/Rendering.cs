@@ -16,7 +16,6 @@ namespace UnityEngine
     public class Mesh : Object
     {
         private readonly List<int[]> subMeshes = new List<int[]> { new int[0] };
-        public Vector3[] vertices = new Vector3[0];
         public int subMeshCount { get => subMeshes.Count; set { while (subMeshes.Count < value) { subMeshes.Add(new int[0]); } while (subMeshes.Count > value) { subMeshes.RemoveAt(subMeshes.Count - 1); } } }
         public int[] triangles
         {
@@ -28,8 +27,6 @@ namespace UnityEngine
     }
 
     public class Sprite : Object { }
-    public class Texture : Object { }
-    public class Texture2D : Texture { }
 
     public class Renderer : Component
     {
@@ -44,8 +41,6 @@ namespace UnityEngine
         public Material material { get => sharedMaterial; set => sharedMaterial = value; }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-    public class MeshFilter : Component { public Mesh sharedMesh; public Mesh mesh { get => sharedMesh; set => sharedMesh = value; } }
 
     public class LineRenderer : Renderer
     {
@@ -68,13 +63,9 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public float duration = 1;
-        public int particleCount { get; private set; }
         public void Play() { isPlaying = true; }
         public void Play(bool withChildren) { Play(); }
-        public void Stop() { isPlaying = false; particleCount = 0; }
-        public void Pause() { isPlaying = false; }
-        public void Clear() { particleCount = 0; }
-        public void Emit(int count) { particleCount += count; }
+        public void Stop() { isPlaying = false; }
     }
 
     public class Animator : Behaviour
@@ -85,14 +76,7 @@ namespace UnityEngine
         public string lastTrigger;
 
         public void SetTrigger(string name) { parameters[name] = true; lastTrigger = name; }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0) { lastTrigger = stateName; }
     }
 
     public class AudioClip : Object
@@ -106,9 +90,7 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1;
-        public float pitch = 1;
         public bool mute;
-        public bool playOnAwake = true;
         /// <summary>The last clip played, one-shot or not, for the host to read.</summary>
         public AudioClip lastPlayed;
 
@@ -120,21 +102,9 @@ namespace UnityEngine
         public void UnPause() { if (paused) { paused = false; isPlaying = true; } }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume = 1;
-        public static bool pause;
-    }
-
-    public class Light : Behaviour { public Color color = Color.white; public float intensity = 1; }
-
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
-        public float fieldOfView = 60;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
         public float aspect => (float)Screen.width / Screen.height;
 
         /// <summary>The first enabled camera tagged MainCamera, else the first enabled camera.</summary>
@@ -146,7 +116,7 @@ namespace UnityEngine
                 foreach (var cam in Object.FindObjectsOfType<Camera>())
                 {
                     if (!cam.enabled) { continue; }
-                    if (cam.CompareTag("MainCamera")) { return cam; }
+                    if (cam.tag == "MainCamera") { return cam; }
                     if (first == null) { first = cam; }
                 }
                 return first;
@@ -161,12 +131,6 @@ namespace UnityEngine
                 + transform.right * ((position.x / Screen.width - 0.5f) * w)
                 + transform.up * ((position.y / Screen.height - 0.5f) * h);
             return new Ray(origin, transform.forward);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 local = transform.InverseTransformPoint(position);
-            float h = orthographicSize * 2, w = h * aspect;
-            return new Vector3((local.x / w + 0.5f) * Screen.width, (local.y / h + 0.5f) * Screen.height, local.z);
         }
     }
 }

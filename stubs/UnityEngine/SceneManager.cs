@@ -8,8 +8,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex => -1;
-        public bool isLoaded => true;
     }
 
     public static class SceneManager

@@ -17,13 +17,8 @@ namespace UnityEngine
 
         #region Hierarchy
         public Transform parent { get => parentValue; set => SetParent(value, true); }
-        public Transform root => parentValue == null ? this : parentValue.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => parentValue == null ? 0 : parentValue.children.IndexOf(this);
-        public void SetSiblingIndex(int index) { if (parentValue != null) { parentValue.children.Remove(this); parentValue.children.Insert(Mathf.Clamp(index, 0, parentValue.children.Count), this); } }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
         internal void RemoveChild(Transform child) { children.Remove(child); child.parentValue = null; }
 
@@ -49,7 +44,6 @@ namespace UnityEngine
             foreach (var child in children) { if (child.name == name) { return child; } }
             return null;
         }
-        public bool IsChildOf(Transform other) { for (var t = this; t != null; t = t.parentValue) { if (t == other) { return true; } } return false; }
         #endregion
 
         #region World space
@@ -65,7 +59,6 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale);
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
@@ -81,8 +74,6 @@ namespace UnityEngine
             p = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
         }
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
         private static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
@@ -92,18 +83,6 @@ namespace UnityEngine
             else { rotation = q * rotation; }
         }
         public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) { localRotation = localRotation * q; }
-            else { rotation = q * rotation; }
-        }
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-        public void LookAt(Vector3 worldPosition) { if (worldPosition != position) { rotation = Quaternion.LookRotation(worldPosition - position); } }
-        public void LookAt(Transform target) { LookAt(target.position); }
         #endregion
     }
 
@@ -111,17 +90,5 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition;
-        public Vector2 sizeDelta;
-        public Vector2 anchorMin;
-        public Vector2 anchorMax;
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-    }
-
-    public struct Rect
-    {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public Vector2 size => new Vector2(width, height);
     }
 }

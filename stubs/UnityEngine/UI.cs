@@ -8,46 +8,30 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public Material material;
-        public bool raycastTarget = true;
         public RectTransform rectTransform => (RectTransform)transform;
     }
 
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Sprite overrideSprite;
-        public Type type;
         public float fillAmount = 1;
-        public bool preserveAspect;
     }
-
-    public class RawImage : Graphic { public Texture texture; }
 
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
-        public static ColorBlock defaultColorBlock => new ColorBlock
-        {
-            normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f),
-            selectedColor = new Color(0.96f, 0.96f, 0.96f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f), colorMultiplier = 1, fadeDuration = 0.1f,
-        };
+        public Color normalColor, disabledColor;
+        public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
-        public Graphic targetGraphic;
-        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
     }
 
     public class Button : Selectable
@@ -81,7 +65,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public void SetIsOnWithoutNotify(bool value) { isOnValue = value; }
     }
 
     public class ToggleGroup : UIBehaviour
@@ -91,15 +74,12 @@ namespace UnityEngine.UI
         public bool allowSwitchOff;
 
         internal int ActiveCount() { int n = 0; foreach (var t in toggles) { if (t.isOn) { n++; } } return n; }
-        public void RegisterToggle(Toggle toggle) { if (!toggles.Contains(toggle)) { toggles.Add(toggle); } }
-        public void UnregisterToggle(Toggle toggle) { toggles.Remove(toggle); }
         public void NotifyToggleOn(Toggle toggle)
         {
             switching = true;
             foreach (var t in toggles.ToArray()) { if (t != toggle) { t.isOn = false; } }
             switching = false;
         }
-        public bool AnyTogglesOn() => ActiveCount() > 0;
         public IEnumerable<Toggle> ActiveToggles() => toggles.FindAll(t => t.isOn);
         public void SetAllTogglesOff()
         {
@@ -113,28 +93,14 @@ namespace UnityEngine.UI
     {
         public class ScrollEvent : UnityEvent<float> { }
         private float valueValue;
-        public float size = 1;
-        public int numberOfSteps;
         public ScrollEvent onValueChanged = new ScrollEvent();
         public float value { get => valueValue; set { float v = Mathf.Clamp01(value); if (v != valueValue) { valueValue = v; onValueChanged.Invoke(v); } } }
     }
 
-    public class Slider : Selectable
-    {
-        public class SliderEvent : UnityEvent<float> { }
-        public float minValue, maxValue = 1, value;
-        public SliderEvent onValueChanged = new SliderEvent();
-    }
-
-    public class Shadow : UIBehaviour
+    public class Outline : UIBehaviour
     {
         public Color effectColor = new Color(0, 0, 0, 0.5f);
-        public Vector2 effectDistance = new Vector2(1, -1);
     }
-
-    public class Outline : Shadow { }
-
-    public class LayoutElement : UIBehaviour { public float preferredWidth, preferredHeight; }
 }
 
 namespace UnityEngine
@@ -144,10 +110,7 @@ namespace UnityEngine
         public float alpha = 1;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
-
-    public class Canvas : Behaviour { public int sortingOrder; }
 }
 
 namespace UnityEngine.EventSystems
@@ -155,12 +118,7 @@ namespace UnityEngine.EventSystems
     public class UIBehaviour : MonoBehaviour { }
 
     /// <summary>Routes no device input here; the game turns it off to block input.</summary>
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current => Object.FindObjectOfType<EventSystem>();
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-    }
+    public class EventSystem : UIBehaviour { }
 }
 
 namespace UnityEngine.Events
@@ -173,8 +131,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (var l in listeners.ToArray()) { l(); } }
     }
 
@@ -182,8 +138,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) { l(arg0); } }
     }
 }
