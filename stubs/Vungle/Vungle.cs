@@ -16,21 +16,9 @@ public static class Vungle
         {
             initialized = false;
             onAdFinishedEvent = null;
-            SoundEnabled = true;
-            IsPaused = false;
-            AdsPlayed = 0;
             completeViews = true;
         };
     }
-
-    /// <summary>The last value given to setSoundEnabled.</summary>
-    public static bool SoundEnabled { get; private set; } = true;
-
-    /// <summary>True between onPause and onResume.</summary>
-    public static bool IsPaused { get; private set; }
-
-    /// <summary>How many ads playAdWithOptions has played.</summary>
-    public static int AdsPlayed { get; private set; }
 
     /// <summary>Test hook: whether the ads played end as completed views (true after a reset).</summary>
     public static bool completeViews = true;
@@ -53,24 +41,20 @@ public static class Vungle
 
     public static void setSoundEnabled(bool enabled)
     {
-        SoundEnabled = enabled;
     }
 
     /// <summary>Plays an ad; it ends at once and onAdFinishedEvent reports whether it was completed (completeViews).</summary>
     public static void playAdWithOptions(Dictionary<string, object> options)
     {
-        AdsPlayed++;
         onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { IsCompletedView = completeViews });
     }
 
     public static void onPause()
     {
-        IsPaused = true;
     }
 
     public static void onResume()
     {
-        IsPaused = false;
     }
 }
 
