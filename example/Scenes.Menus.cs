@@ -9,8 +9,6 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class Scenes
 {
-    public const int MenuBuddyCount = 10;
-
     /// <summary>The level select: a course page of ten level buttons and the level popups.</summary>
     public static CanvasCourses MenuLevels()
     {
@@ -56,11 +54,11 @@ public static partial class Scenes
         return canvas;
     }
 
-    /// <summary>The buddies screen: a row of MenuBuddyCount buddy models and its canvas.</summary>
+    /// <summary>The buddies screen: a row of the buddy models and its canvas.</summary>
     public static CanvasBuddies MenuBuddies()
     {
         var row = new GameObject("Buddies");
-        for (int i = 0; i < MenuBuddyCount; i++) { MenuBuddy("Buddy" + i, row.transform); }
+        foreach (GameObject prefab in BuddyPrefabs()) { Object.Instantiate(prefab, row.transform).name = prefab.name; }
         var root = MenuRoot("CanvasBuddies");
         var canvas = root.AddComponent<CanvasBuddies>();
         canvas.characterSelector = row.AddComponent<CharacterSelectionController>();
@@ -87,8 +85,7 @@ public static partial class Scenes
     {
         var root = MenuRoot("CanvasLobby");
         var canvas = root.AddComponent<CanvasLobby>();
-        canvas.playerPrefabs = new GameObject[MenuBuddyCount];
-        for (int i = 0; i < MenuBuddyCount; i++) { canvas.playerPrefabs[i] = MenuBuddy("Buddy" + i, null); }
+        canvas.playerPrefabs = BuddyPrefabs();
         canvas.buttonPrev = MenuButton("ButtonRemove", root.transform, canvas.RemovePlayer);
         canvas.buttonNext = MenuButton("ButtonAdd", root.transform, canvas.AddPlayer);
         canvas.textPlayers = MenuPart<Text>("TextPlayers", root.transform);
@@ -119,19 +116,6 @@ public static partial class Scenes
         mode.gameObject.AddComponent<AnimatedButton>().onClick.AddListener(mode.Select);
         root.SetActive(true);
         return canvas;
-    }
-
-    /// <summary>A blank buddy model: a mesh with an animator under it and two skins.</summary>
-    public static GameObject MenuBuddy(string name, Transform parent)
-    {
-        var buddy = parent == null ? Engine.Prefab(name) : new GameObject(name);
-        if (parent != null) { buddy.transform.SetParent(parent, false); }
-        LevelPart("Model", buddy.transform, typeof(MeshRenderer), typeof(Animator));
-        var customizer = buddy.AddComponent<PlayerCustomizer>();
-        customizer.displayName = name;
-        customizer.skins = new[] { new Material { name = name + "Skin0" }, new Material { name = name + "Skin1" } };
-        customizer.ChangeSkin(0);
-        return buddy;
     }
 
     private static GameObject MenuRoot(string name)

@@ -16,7 +16,7 @@ public static partial class Scenes
     /// <summary>The flag's distance from the tee, which stands at the origin facing +z.</summary>
     public const float HoleDistance = 10;
     public const float BallDrag = 2;
-    public const int LevelBuddyCount = 10;
+    public const int BuddyCount = 10;
 
     /// <summary>
     /// Builds each scene as it loads by the parameterless Scenes method of its name; the scenes
@@ -85,8 +85,7 @@ public static partial class Scenes
 
         var game = new GameObject("GameController").AddComponent<GameController>();
         game.ballPrefab = BallPrefab();
-        game.buddyPrefabs = new GameObject[LevelBuddyCount];
-        for (int i = 0; i < LevelBuddyCount; i++) { game.buddyPrefabs[i] = BuddyPrefab(i == (int)BuddyType.Goldie ? "Goldie" : "Buddy" + i); }
+        game.buddyPrefabs = BuddyPrefabs();
         game.canvasGame = canvas;
         game.cameraController = cameraController;
         game.aimController = new GameObject("Aim").AddComponent<AimController>();
@@ -118,6 +117,14 @@ public static partial class Scenes
         ball.AddComponent<Rigidbody>().drag = BallDrag;
         Blanks(ball.AddComponent<BallController>(), 2);
         return ball;
+    }
+
+    /// <summary>BuddyCount buddies, buddy 8 named Goldie.</summary>
+    public static GameObject[] BuddyPrefabs()
+    {
+        var buddies = new GameObject[BuddyCount];
+        for (int i = 0; i < BuddyCount; i++) { buddies[i] = BuddyPrefab(i == (int)BuddyType.Goldie ? "Goldie" : "Buddy" + i); }
+        return buddies;
     }
 
     /// <summary>A buddy: a model with an animator under it, three skins, and its PlayerController.</summary>

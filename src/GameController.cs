@@ -32,6 +32,7 @@ public class GameController : MonoBehaviour
     private int shownSeconds = -1;
     private bool timeAdded;
     private bool playing;
+    private bool outlines;
 
     #region Monobehaviour
     private void Awake()
@@ -44,7 +45,7 @@ public class GameController : MonoBehaviour
         int count = GameManager.gameMode == GameMode.Hotseat ? PlayerPrefs.GetInt(PlayerPrefKeys.BuddyCount) : 1;
         GameManager.levelStatistics.Reset(count);
         CachedMesh cachedMesh = levelCollider != null ? new CachedMesh(levelCollider.sharedMesh) : null;
-        bool outlines = PlayerPrefs.GetInt(PlayerPrefKeys.ImageEffectsOn) > 0;
+        outlines = PlayerPrefs.GetInt(PlayerPrefKeys.ImageEffectsOn) > 0;
         balls = new BallController[count];
         for (int i = 0; i < count; i++)
         {
@@ -142,7 +143,7 @@ public class GameController : MonoBehaviour
         current = ball;
         canvasGame.SetPlayer(ball);
         cameraController.SetPlayer(ball);
-        aimController.SetPlayer(ball, PlayerPrefs.GetInt(PlayerPrefKeys.ImageEffectsOn) > 0);
+        aimController.SetPlayer(ball, outlines);
         ball.StartTurn();
     }
     /// <summary>

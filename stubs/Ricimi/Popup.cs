@@ -20,13 +20,9 @@ public class Popup : MonoBehaviour
         activePopup = this;
     }
 
-    /// <summary>Destroys the popup's GameObject, which runs its OnDisable handlers first.</summary>
+    /// <summary>Destroys the popup's GameObject; OnDisable handlers run first, then OnDestroy clears activePopup.</summary>
     public void Close()
     {
-        if (activePopup == this)
-        {
-            activePopup = null;
-        }
         Destroy(gameObject);
     }
 

@@ -22,7 +22,6 @@ public class SmartPool : MonoBehaviour
     /// <summary>The live pool with this name, or null when there is none.</summary>
     public static SmartPool GetPoolByName(string name)
     {
-        pools.RemoveAll(pool => pool == null);
         return pools.Find(pool => pool.poolName == name);
     }
 

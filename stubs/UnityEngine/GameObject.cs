@@ -190,7 +190,7 @@ namespace UnityEngine
         /// <summary>The first active object with this name.</summary>
         public static GameObject Find(string name)
         {
-            foreach (var go in Engine.objects.ToArray())
+            foreach (var go in Engine.objects)
             {
                 if (go.name == name && go.activeInHierarchy) { return go; }
             }
