@@ -105,9 +105,13 @@ public static partial class Scenes
 
         var menu = LevelPart("CanvasEditorMenu", canvasObject.transform);
         menu.SetActive(false);
-        menu.AddComponent<CanvasEditorMenu>();
+        var editorMenu = menu.AddComponent<CanvasEditorMenu>();
         EditorButton("Menu", canvasObject, () => menu.SetActive(true));
         EditorButton("Resume", menu, () => menu.SetActive(false));
+        EditorButton("Save", menu, editorMenu.OnSaveClick);
+        EditorButton("Load", menu, editorMenu.OnLoadClick);
+        EditorButton("Test", menu, editorMenu.OnTestClick);
+        EditorButton("Menu", menu, editorMenu.OnMenuClick);
         canvasObject.SetActive(true);
         return canvas;
     }
@@ -127,6 +131,7 @@ public static partial class Scenes
         loader.tee = editorInventory.objects[0];
         loader.hole = editorInventory.objects[1];
         course.SetActive(true);
+        game.ballPrefab.GetComponent<FlowPathfinding.Seeker>().target = game.flag.transform;
         return loader;
     }
 

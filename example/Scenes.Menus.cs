@@ -55,7 +55,7 @@ public static partial class Scenes
     }
 
     /// <summary>The buddies screen: a row of the buddy models and its canvas.</summary>
-    public static CanvasBuddies MenuBuddies()
+    public static CanvasBuddies MeneBuddies()
     {
         var row = new GameObject("Buddies");
         foreach (GameObject prefab in BuddyPrefabs()) { Object.Instantiate(prefab, row.transform).name = prefab.name; }

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using EZCameraShake;
+using FlowPathfinding;
 using Ricimi;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -45,6 +46,7 @@ public static partial class Scenes
         game.levelCollider.sharedMesh = new Mesh();
         game.tee = new GameObject("Tee").transform;
         game.flag = Flag(new Vector3(0, 0, HoleDistance));
+        game.ballPrefab.GetComponent<Seeker>().target = game.flag.transform;
         return game;
     }
 
@@ -76,7 +78,11 @@ public static partial class Scenes
         canvas.helpOpener.popupPrefab = LevelPopup<CanvasHelp>();
         var pause = LevelPart("ButtonPause", hud.transform, typeof(PopupOpener)).GetComponent<PopupOpener>();
         pause.popupPrefab = LevelPopup<CanvasPause>();
-        LevelPart("RestartButton", pause.popupPrefab.transform, typeof(AnimatedButton), typeof(SceneTransition));
+        var restart = LevelPart("RestartButton", pause.popupPrefab.transform, typeof(AnimatedButton), typeof(SceneTransition));
+        var restartClick = restart.GetComponent<AnimatedButton>().onClick;
+        restartClick.AddListener(pause.popupPrefab.GetComponent<CanvasPause>().StartSceneTransition);
+        restartClick.AddListener(pause.popupPrefab.GetComponent<Popup>().Close);
+        restartClick.AddListener(restart.GetComponent<SceneTransition>().PerformTransition);
         Blanks(canvas);
         canvas.labelTime.gameObject.AddComponent<Outline>();
         canvas.buttonZoomIn.onClick.AddListener(canvas.OnZoomInClick);
@@ -115,6 +121,7 @@ public static partial class Scenes
             LevelPart(part.Name, ball.transform, part);
         }
         ball.AddComponent<Rigidbody>().drag = BallDrag;
+        ball.AddComponent<Seeker>();
         Blanks(ball.AddComponent<BallController>(), 2);
         return ball;
     }

@@ -20,6 +20,7 @@ public class BackgroundMusic : MonoBehaviour
         if (fadeSpeed > 0 && audioSource.volume < 1)
         {
             audioSource.volume = Mathf.MoveTowards(audioSource.volume, 1, fadeSpeed * Time.unscaledDeltaTime);
+            if (audioSource.volume >= 1) { fadeSpeed = 0; }
         }
     }
 

@@ -42,6 +42,8 @@ public class GameController : MonoBehaviour
     private void Start()
     {
         level = GameManager.gameData.levels[PlayerPrefs.GetInt(PlayerPrefKeys.SelectedLevel)];
+        // Kept by the save that ends the level.
+        level.isNew = false;
         int count = GameManager.gameMode == GameMode.Hotseat ? PlayerPrefs.GetInt(PlayerPrefKeys.BuddyCount) : 1;
         GameManager.levelStatistics.Reset(count);
         CachedMesh cachedMesh = levelCollider != null ? new CachedMesh(levelCollider.sharedMesh) : null;
@@ -52,12 +54,14 @@ public class GameController : MonoBehaviour
             int layer = LayerMask.NameToLayer("Player" + (i + 1));
             BallController ball = Instantiate(ballPrefab).GetComponent<BallController>();
             ball.Initialize(i, layer, playerColors[i], cachedMesh, tee.forward, tee.position, tee.rotation);
-            // Spawned as the lobby spawns it; it shows up at the ball on its first turn.
-            GameObject prefab = buddyPrefabs[PlayerPrefs.GetInt(PlayerPrefKeys.BuddyId + "_" + (i + 1))];
+            // Spawned as the lobby spawns it; it shows up at the ball on its first turn. Solo play
+            // takes the buddy picked on the Buddies screen, a hotseat seat its own.
+            string seat = GameManager.gameMode == GameMode.Hotseat ? "_" + (i + 1) : "";
+            GameObject prefab = buddyPrefabs[PlayerPrefs.GetInt(PlayerPrefKeys.BuddyId + seat)];
             GameObject buddy = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation);
             PlayerCustomizer customizer = buddy.GetComponent<PlayerCustomizer>();
             customizer.SetLayer(layer);
-            customizer.ChangeSkin(PlayerPrefs.GetInt(PlayerPrefKeys.SkinId + "_" + (i + 1)));
+            customizer.ChangeSkin(PlayerPrefs.GetInt(PlayerPrefKeys.SkinId + seat));
             buddy.SetActive(false);
             OutlineSystem outline = ball.GetComponentInChildren<OutlineSystem>(true);
             if (outline != null) { outline.gameObject.SetActive(outlines); }

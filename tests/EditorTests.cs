@@ -157,9 +157,12 @@ public class EditorTests : TestHost
         string json = editor.Save();
         canvas.transform.Find("ButtonMenu").GetComponent<Ricimi.AnimatedButton>().Press();
         var menu = canvas.GetComponentInChildren<CanvasEditorMenu>();
+        System.Action<string> press = name => menu.transform.Find("Button" + name).GetComponent<Ricimi.AnimatedButton>().Press();
         Key(KeyCode.S);
         Assert.Equal(1, editor.GetCursorY());
-        menu.OnSaveClick();
+        press("Load");
+        Assert.Equal(json, editor.Save());
+        press("Save");
         Assert.Equal(json, File.ReadAllText(Path.Combine(Application.persistentDataPath, "TestLevel.json")));
         menu.transform.Find("ButtonResume").GetComponent<Ricimi.AnimatedButton>().Press();
         Key(KeyCode.S);
@@ -168,12 +171,13 @@ public class EditorTests : TestHost
         editor.SetPlacementMode(PlacementMode.Tile);
         Act(6, 5);
 
-        menu.OnLoadClick();
+        canvas.transform.Find("ButtonMenu").GetComponent<Ricimi.AnimatedButton>().Press();
+        press("Load");
         Assert.Equal(json, editor.Save());
         Engine.Step();
         Assert.Equal(new[] { "Bumper", "EndA", "EndA", "StraightA", "Tee" },
             Enumerable.Range(0, editor.transform.childCount).Select(i => editor.transform.GetChild(i).name).OrderBy(n => n));
-        menu.OnMenuClick();
+        press("Menu");
         Engine.Step();
         Assert.Equal(GameManager.SceneMenuHome, SceneManager.GetActiveScene().name);
     }
@@ -189,7 +193,7 @@ public class EditorTests : TestHost
         editor.SetObjectIndex(1);
         Act(6, 5);
         canvas.transform.Find("ButtonMenu").GetComponent<Ricimi.AnimatedButton>().Press();
-        canvas.GetComponentInChildren<CanvasEditorMenu>().OnTestClick();
+        canvas.GetComponentInChildren<CanvasEditorMenu>().transform.Find("ButtonTest").GetComponent<Ricimi.AnimatedButton>().Press();
         Engine.Step();
         Assert.Equal(GameManager.SceneLevelLoader, SceneManager.GetActiveScene().name);
         var game = Object.FindObjectOfType<GameController>();
@@ -200,6 +204,7 @@ public class EditorTests : TestHost
         Assert.Equal("-", game.canvasGame.labelHole.text);
 
         var ball = Object.FindObjectOfType<BallController>();
+        Assert.Same(game.flag.transform, ball.GetSeeker().target);
         Input.PressButton("Jump");
         Engine.Run(0.8f);
         Input.PressButton("Jump");

@@ -132,7 +132,7 @@ public class MenusTests : TestHost
         GameManager.Initialize();
         PlayerPrefs.SetInt(PlayerPrefKeys.BuddyId, 1);
         PlayerPrefs.SetInt(PlayerPrefKeys.SkinId, 1);
-        var canvas = Scenes.MenuBuddies();
+        var canvas = Scenes.MeneBuddies();
         var buddies = canvas.characterSelector.GetComponentsInChildren<PlayerCustomizer>();
         Func<int, Material> skin = i => buddies[i].GetComponentInChildren<Renderer>().sharedMaterial;
         Engine.Step();
@@ -183,11 +183,7 @@ public class MenusTests : TestHost
         GameManager.gameData.unlockedBuddies.Add(9);
         PlayerPrefs.SetInt(PlayerPrefKeys.BuddyCount, 3);
         PlayerPrefs.SetInt(PlayerPrefKeys.SkinId2, 1);
-        SceneManager.sceneLoaded += (scene, mode) =>
-        {
-            if (scene.name == GameManager.SceneMenuLobby) { Scenes.MenuLobby(); }
-            if (scene.name == GameManager.SceneMeneBuddies) { Scenes.MenuBuddies(); }
-        };
+        Scenes.Register();
         SceneManager.LoadScene(GameManager.SceneMenuLobby);
         Engine.Step(2);
         var lobby = UnityEngine.Object.FindObjectOfType<CanvasLobby>();

@@ -45,9 +45,18 @@ public class PlayTests : TestHost
     [Fact]
     public void SoloRoundInParGivesStarsBestsUnlockAndCoins()
     {
+        GameManager.Initialize();
+        PlayerPrefs.SetInt(PlayerPrefKeys.BuddyId, 3);
+        PlayerPrefs.SetInt(PlayerPrefKeys.SkinId, 2);
         Play();
         var buddy = Object.FindObjectOfType<PlayerController>();
-        BallController ball = Shoot(6);
+        var skins = buddy.GetComponent<PlayerCustomizer>();
+        Assert.Equal(("Buddy3", skins.skins[2]), (skins.displayName, buddy.GetComponentInChildren<Renderer>().sharedMaterial));
+        BallController ball = Shoot(6, false);
+        // Knocked off the line, the ball's next aim points at the hole.
+        Assert.True(Engine.RunUntil(() => ball.GetState() == BallState.Moving, 120));
+        ball.transform.position = new Vector3(2, 0, 2);
+        Engine.RunUntil(() => ball.GetState() >= BallState.TurnOpp, 1200);
         Assert.Equal("Swing", buddy.GetComponentInChildren<Animator>().lastTrigger);
         Assert.Equal(LayerMask.NameToLayer("Player1"), buddy.gameObject.layer);
         Shoot(ToHole(ball));
@@ -69,15 +78,21 @@ public class PlayTests : TestHost
         Assert.Equal(time, saved.levels[0].bestTime, 2);
         Assert.True(time > 3);
         Assert.Equal(LevelState.New, saved.levels[1].GetState());
+        Assert.Equal(LevelState.Unlocked, saved.levels[0].GetState());
     }
 
     [Fact]
     public void HotseatTurnsAlternateSkipTheHoledAndRankOnTheScoreboard()
     {
+        GameManager.Initialize();
+        PlayerPrefs.SetInt(PlayerPrefKeys.BuddyId, 3);
+        PlayerPrefs.SetInt(PlayerPrefKeys.BuddyId2, 5);
         Play(2);
         var turns = new List<int>();
         BallController first = Shoot(6);
         turns.Add(first.GetId());
+        Engine.Step();
+        Assert.Equal(new[] { "Goldie", "Buddy5" }, Object.FindObjectsOfType<PlayerCustomizer>().OrderBy(p => p.gameObject.layer).Select(p => p.displayName));
         turns.Add(Shoot(Scenes.HoleDistance).GetId());
         Assert.True(Engine.RunUntil(() => Current() == first, 10));
         turns.Add(Shoot(ToHole(first)).GetId());
@@ -115,8 +130,12 @@ public class PlayTests : TestHost
             Assert.Equal("00:30", game.canvasGame.labelTime.text);
             Shoot(1);
             Assert.Equal(2, GameManager.levelStatistics.players[0].strokes);
+            var music = GameObject.Find("BackgroundMusic").GetComponent<AudioSource>();
+            Assert.Equal(1, music.volume);
             Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<CanvasOutOfTime>() != null, 60 * 30));
             Assert.False(Object.FindObjectOfType<CanvasOutOfTime>().contentVideo.activeSelf);
+            Engine.Run(1);
+            Assert.Equal(0, music.volume);
         }
         Assert.True(Engine.RunUntil(() => Scene() == GameManager.SceneLevelFail, 60 * 8));
         Assert.Equal(1, Time.timeScale);
@@ -152,6 +171,14 @@ public class PlayTests : TestHost
             Assert.NotEqual(power, ball.GetPower());
             Assert.True(GameManager.levelStatistics.elapsedTime > time);
         }
+        var game = Object.FindObjectOfType<GameController>();
+        GameObject.Find("ButtonPause").GetComponent<PopupOpener>().OpenPopup();
+        Engine.Step();
+        GameObject.Find("RestartButton").GetComponent<AnimatedButton>().Press();
+        Engine.Step(2);
+        Assert.NotSame(game, Object.FindObjectOfType<GameController>());
+        Assert.Equal((1f, "Level0001"), (Time.timeScale, Scene()));
+        Assert.Null(Popup.activePopup);
     }
 
     [Fact]
@@ -205,9 +232,10 @@ public class PlayTests : TestHost
     }
 
     [Fact]
-    public void WinScreenSendsTheLevelsAverages()
+    public void WinScreenSendsTheLevelsAveragesAndTheLastLevelHasNoNext()
     {
         GameManager.Initialize();
+        PlayerPrefs.SetInt(PlayerPrefKeys.SelectedLevel, GameManager.gameData.levels.Count - 1);
         Scenes.Register();
         GameManager.levelStatistics.Reset(2);
         GameManager.levelStatistics.players[0].strokes = 3;
@@ -217,6 +245,9 @@ public class PlayTests : TestHost
         SceneManager.LoadScene(GameManager.SceneLevelComplete);
         Engine.Step();
         var data = (IDictionary<string, object>)Analytics.sent.Last(e => e.Key == "LevelCompleted").Value;
-        Assert.Equal(new object[] { 0, 4f, 0.5f, 10f }, new[] { data["level_id"], data["strokes"], data["falls"], data["time"] });
+        Assert.Equal(new object[] { 59, 4f, 0.5f, 10f }, new[] { data["level_id"], data["strokes"], data["falls"], data["time"] });
+        Input.PressKey(KeyCode.Space);
+        Engine.Step(2);
+        Assert.Equal((GameManager.SceneLevelComplete, 59), (Scene(), PlayerPrefs.GetInt(PlayerPrefKeys.SelectedLevel)));
     }
 }

@@ -5,10 +5,10 @@ namespace Ricimi
 {
     public class AnimatedButton : Button
     {
-        /// <summary>Clicks the button: onClick runs when it is interactable.</summary>
+        /// <summary>Clicks the button: onClick runs when it is interactable and shown.</summary>
         public void Press()
         {
-            if (interactable)
+            if (interactable && isActiveAndEnabled)
             {
                 onClick.Invoke();
             }

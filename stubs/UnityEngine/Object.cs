@@ -159,6 +159,8 @@ namespace UnityEngine
                 case null: return null;
                 case Object o: return map.TryGetValue(o, out var m) ? m : o;
                 case string _: return value;
+                // A listener on the copied objects calls the copy, as a saved listener does.
+                case Delegate d: return d.Target is Object t && map.TryGetValue(t, out var mt) ? Delegate.CreateDelegate(d.GetType(), mt, d.Method) : d;
                 case Array a:
                     var arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) { arr.SetValue(CopyValue(a.GetValue(i), map, null), i); }

@@ -36,12 +36,14 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     public class Toggle : Selectable
     {
+        [System.Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
         private bool isOnValue;
         private ToggleGroup groupValue;
@@ -91,6 +93,7 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
+        [System.Serializable]
         public class ScrollEvent : UnityEvent<float> { }
         private float valueValue;
         public ScrollEvent onValueChanged = new ScrollEvent();
@@ -127,6 +130,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    [System.Serializable]
     public class UnityEvent
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
@@ -134,6 +138,7 @@ namespace UnityEngine.Events
         public void Invoke() { foreach (var l in listeners.ToArray()) { l(); } }
     }
 
+    [System.Serializable]
     public class UnityEvent<T0>
     {
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
