@@ -28,7 +28,7 @@ public static partial class Scenes
             inventory.categories.Add(category);
         }
         var hole = EditorItem<LevelEditorObject>("Hole");
-        new GameObject("Flag").transform.SetParent(hole.prefab.transform, false);
+        LevelPart("Flag", hole.prefab.transform);
         hole.prefab.AddComponent<FlagController>();
         inventory.objects = new List<LevelEditorObject> { EditorItem<LevelEditorObject>("Tee"), hole, EditorItem<LevelEditorObject>("Bumper") };
         inventory.objects[0].quantity = hole.quantity = 1;

@@ -34,6 +34,9 @@ public class EditorTests : TestHost
         return editor.GetTileAtCursor();
     }
 
+    /// <summary>Presses the parent's child button named "Button" + name.</summary>
+    private static void Press(Component parent, string name) => parent.transform.Find("Button" + name).GetComponent<Ricimi.AnimatedButton>().Press();
+
     private void Act(int x, int z, int y = 0)
     {
         At(x, z, y);
@@ -155,29 +158,28 @@ public class EditorTests : TestHost
         editor.SetObjectIndex(1);
         At(6, 5, 1);
         string json = editor.Save();
-        canvas.transform.Find("ButtonMenu").GetComponent<Ricimi.AnimatedButton>().Press();
+        Press(canvas, "Menu");
         var menu = canvas.GetComponentInChildren<CanvasEditorMenu>();
-        System.Action<string> press = name => menu.transform.Find("Button" + name).GetComponent<Ricimi.AnimatedButton>().Press();
         Key(KeyCode.S);
         Assert.Equal(1, editor.GetCursorY());
-        press("Load");
+        Press(menu, "Load");
         Assert.Equal(json, editor.Save());
-        press("Save");
+        Press(menu, "Save");
         Assert.Equal(json, File.ReadAllText(Path.Combine(Application.persistentDataPath, "TestLevel.json")));
-        menu.transform.Find("ButtonResume").GetComponent<Ricimi.AnimatedButton>().Press();
+        Press(menu, "Resume");
         Key(KeyCode.S);
         Assert.Equal(0, editor.GetCursorY());
         Act(5, 5);
         editor.SetPlacementMode(PlacementMode.Tile);
         Act(6, 5);
 
-        canvas.transform.Find("ButtonMenu").GetComponent<Ricimi.AnimatedButton>().Press();
-        press("Load");
+        Press(canvas, "Menu");
+        Press(menu, "Load");
         Assert.Equal(json, editor.Save());
         Engine.Step();
         Assert.Equal(new[] { "Bumper", "EndA", "EndA", "StraightA", "Tee" },
             Enumerable.Range(0, editor.transform.childCount).Select(i => editor.transform.GetChild(i).name).OrderBy(n => n));
-        press("Menu");
+        Press(menu, "Menu");
         Engine.Step();
         Assert.Equal(GameManager.SceneMenuHome, SceneManager.GetActiveScene().name);
     }
@@ -192,8 +194,8 @@ public class EditorTests : TestHost
         editor.RotateRight();
         editor.SetObjectIndex(1);
         Act(6, 5);
-        canvas.transform.Find("ButtonMenu").GetComponent<Ricimi.AnimatedButton>().Press();
-        canvas.GetComponentInChildren<CanvasEditorMenu>().transform.Find("ButtonTest").GetComponent<Ricimi.AnimatedButton>().Press();
+        Press(canvas, "Menu");
+        Press(canvas.GetComponentInChildren<CanvasEditorMenu>(), "Test");
         Engine.Step();
         Assert.Equal(GameManager.SceneLevelLoader, SceneManager.GetActiveScene().name);
         var game = Object.FindObjectOfType<GameController>();

@@ -50,8 +50,8 @@ public class PlayTests : TestHost
         PlayerPrefs.SetInt(PlayerPrefKeys.SkinId, 2);
         Play();
         var buddy = Object.FindObjectOfType<PlayerController>();
-        var skins = buddy.GetComponent<PlayerCustomizer>();
-        Assert.Equal(("Buddy3", skins.skins[2]), (skins.displayName, buddy.GetComponentInChildren<Renderer>().sharedMaterial));
+        var customizer = buddy.GetComponent<PlayerCustomizer>();
+        Assert.Equal(("Buddy3", customizer.skins[2]), (customizer.displayName, buddy.GetComponentInChildren<Renderer>().sharedMaterial));
         BallController ball = Shoot(6, false);
         // Knocked off the line, the ball's next aim points at the hole.
         Assert.True(Engine.RunUntil(() => ball.GetState() == BallState.Moving, 120));
