@@ -36,7 +36,7 @@ public class BallController : MonoBehaviour
     private Color color;
     private Vector3 direction;
     /// <summary>
-    /// Respawn point used after a fall. While wasOnLift is set, this is in the lift's local space,
+    /// Respawn point used after a fall. While wasOnLift is set, this is in lastLift's local space,
     /// not world space.
     /// </summary>
     private Vector3 lastPos;
@@ -46,6 +46,11 @@ public class BallController : MonoBehaviour
     private Plane groundPlane;
     private Ray mouseRay;
     private PlatformMover lift;
+    /// <summary>
+    /// The lift that lastPos belongs to while wasOnLift is set. Touching another lift changes only
+    /// lift.
+    /// </summary>
+    private PlatformMover lastLift;
     /// <summary>
     /// Time.time before which no further hit sound plays, so one bounce does not trigger a burst of
     /// clips.
@@ -132,9 +137,9 @@ public class BallController : MonoBehaviour
                 CheckCollision();
                 // Keeps the player model next to the ball's stored spot on a lift that is still
                 // moving.
-                if (wasOnLift && lift.IsMoving() && player.IsActive())
+                if (wasOnLift && lastLift.IsMoving() && player.IsActive())
                 {
-                    player.UpdateOrientation(-direction, lift.GetWorldPosition(lastPos));
+                    player.UpdateOrientation(-direction, lastLift.GetWorldPosition(lastPos));
                 }
             }
             return;
@@ -471,7 +476,9 @@ public class BallController : MonoBehaviour
             }
             else
             {
-                lastPos = lift.GetLocalPosition(body.position);
+                // A ball that fell was put back on lastLift, so the spot stays on that lift.
+                if (isOnLift) { lastLift = lift; }
+                lastPos = lastLift.GetLocalPosition(body.position);
                 wasOnLift = true;
             }
         }
@@ -496,7 +503,7 @@ public class BallController : MonoBehaviour
         GameManager.levelStatistics.players[GetId()].falls++;
         // Respawn happens at the last stop. A lift-local spot is converted to the lift's current
         // world position.
-        Reset(wasOnLift ? lift.GetWorldPosition(lastPos) : lastPos, lastRot);
+        Reset(wasOnLift ? lastLift.GetWorldPosition(lastPos) : lastPos, lastRot);
     }
     private void ChangePower(float dir)
     {

@@ -206,7 +206,8 @@ public class CameraController : MonoBehaviour
     }
     private void OnFingerUp(LeanFinger finger)
     {
-        dragTarget = ballController.GetPosition(); dragging = false;
+        if (ballController != null) { dragTarget = ballController.GetPosition(); }
+        dragging = false;
     }
     #endregion
 }

@@ -203,6 +203,12 @@ public class CanvasOutOfTime : MonoBehaviour
                 sceneTransition = true;
             }
 
+            // The popup closes for good, so its paused countdown is dropped.
+            if (tweener != null)
+            {
+                LeanTween.cancel(tweener.id);
+            }
+
             if (popup != null)
             {
                 popup.Close();

@@ -16,6 +16,7 @@ public class VideoAdManager
         }
         catch (Exception e)
         {
+            Debug.LogException(e);
         }
     }
 
@@ -39,6 +40,8 @@ public class VideoAdManager
         options["immersive"] = true;
         options["placement"] = placement;
 
+        // An ad that never finished left its handler subscribed; it is added only once.
+        Vungle.onAdFinishedEvent -= Vungle_onAdFinishedEvent;
         Vungle.onAdFinishedEvent += Vungle_onAdFinishedEvent;
         Vungle.setSoundEnabled(PlayerPrefs.GetInt(PlayerPrefKeys.MusicOn) > 0);
         Vungle.playAdWithOptions(options);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Ricimi;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -194,7 +195,37 @@ public class PlayTests : TestHost
         Assert.True((ball.GetPosition() - stop).magnitude < 1e-4f);
         Assert.Equal(1, GameManager.levelStatistics.players[0].falls);
         Assert.Equal(2, ball.GetStrokes());
+
+        // A ball that stopped on one lift and fell from another respawns on the first, where it has
+        // moved to since. The stand-in physics has no triggers, so the test sends the lifts' and
+        // moves the first lift itself.
+        Collider first = Lift(new Vector3(0, 0, 3)), second = Lift(new Vector3(3, 0, 0));
+        Shoot(3, false);
+        Assert.True(Engine.RunUntil(() => ball.GetState() == BallState.Moving, 120));
+        Trigger(ball, "OnTriggerEnter", first);
+        Engine.RunUntil(() => ball.GetState() >= BallState.TurnOpp, 1200);
+        Vector3 spot = ball.GetPosition() + Vector3.forward;
+        first.transform.position += Vector3.forward;
+        Shoot(3, false);
+        Assert.True(Engine.RunUntil(() => ball.GetState() == BallState.Moving, 120));
+        Trigger(ball, "OnTriggerExit", first);
+        Trigger(ball, "OnTriggerEnter", second);
+        Trigger(ball, "OnTriggerExit", second);
+        ball.transform.position = new Vector3(0, -10, 5);
+        Engine.Step();
+        Assert.True((ball.GetPosition() - spot).magnitude < 1e-4f);
     }
+
+    private static Collider Lift(Vector3 position)
+    {
+        var lift = new GameObject("Lift") { layer = LayerMask.NameToLayer("Moving") };
+        lift.transform.position = position;
+        lift.AddComponent<PlatformMover>().enabled = false;
+        return lift.AddComponent<SphereCollider>();
+    }
+
+    private static void Trigger(BallController ball, string message, Collider other) =>
+        typeof(BallController).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ball, new object[] { other });
 
     [Fact]
     public void PowerMeterBouncesBetweenZeroAndOne()

@@ -17,6 +17,7 @@ public enum LeanTweenType
 public static class LeanTween
 {
     private static readonly List<LTDescr> tweens = new List<LTDescr>();
+    private static int lastId;
 
     static LeanTween()
     {
@@ -69,8 +70,15 @@ public static class LeanTween
         return Add(tween);
     }
 
+    /// <summary>Stops the tween with the given id; it never completes.</summary>
+    public static void cancel(int id)
+    {
+        tweens.RemoveAll(tween => tween.id == id);
+    }
+
     private static LTDescr Add(LTDescr tween)
     {
+        tween.id = ++lastId;
         tweens.Add(tween);
         return tween;
     }
@@ -92,6 +100,9 @@ public static class LeanTween
 public class LTDescr
 {
     internal enum Kind { Move, Scale, RotateZ, Float, Color }
+
+    /// <summary>The tween's id, for LeanTween.cancel.</summary>
+    public int id { get; internal set; }
 
     internal Vector3 fromVector, toVector;
     internal float fromValue, toValue;

@@ -1,4 +1,4 @@
-// Stand-in for the engine's Application, Screen, Cursor and platform enums.
+// Stand-in for the engine's Application, Screen, Cursor, Debug and platform enums.
 using System;
 using System.Globalization;
 using System.IO;
@@ -13,6 +13,11 @@ namespace UnityEngine
         Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
         Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
         Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+    }
+
+    public static class Debug
+    {
+        public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
     }
 
     public static class SleepTimeout
