@@ -74,11 +74,11 @@ public class CanvasEditor : MonoBehaviour {
         bool buttonStateBackward = levelEditor.CanGoBackward();
         bool buttonStateUp = levelEditor.CanGoUp();
         bool buttonStateDown = levelEditor.CanGoDown();
-        byte placementModel = (byte)levelEditor.placementMode;
+        byte placementMode = (byte)levelEditor.placementMode;
         float objectRotation = tile.rotObj;
         // The category panel depends on position, mode and occupancy, so any of these changing
         // redraws it.
-        if (cursorX != lastCursorX || cursorY != lastCursorY || cursorZ != lastCursorZ || actionState != lastActionState || placementModel != lastPlacementMode || rotateState != lastRotateState) {
+        if (cursorX != lastCursorX || cursorY != lastCursorY || cursorZ != lastCursorZ || actionState != lastActionState || placementMode != lastPlacementMode || rotateState != lastRotateState) {
             uiCategory.UpdateUI(tile);
         }
         // The last cursor values are only updated here, so this check must stay after the one
@@ -107,8 +107,8 @@ public class CanvasEditor : MonoBehaviour {
         if (actionState != lastActionState) {
             UpdateActionButton(actionState);
         }       
-        if (placementModel != lastPlacementMode) {
-            UpdatePlacementToggles(placementModel);
+        if (placementMode != lastPlacementMode) {
+            UpdatePlacementToggles(placementMode);
         }
         if(rotateState != lastRotateState) {
             UpdateRotateButtons(rotateState);
@@ -167,9 +167,8 @@ public class CanvasEditor : MonoBehaviour {
         lastActionState = actionState;
     }
     private void UpdatePlacementToggles(byte placementMode) {
-        // Assumes PlacementMode.Tile is 0 and Object is 1.
-        toggleTiles.isOn = placementMode == 0;
-        toggleObjects.isOn = placementMode == 1;
+        toggleTiles.isOn = placementMode == (byte)PlacementMode.Tile;
+        toggleObjects.isOn = placementMode == (byte)PlacementMode.Object;
         lastPlacementMode = placementMode;
     }
     private void UpdateRotateButtons(bool rotateState) {

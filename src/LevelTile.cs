@@ -34,8 +34,8 @@ public class LevelTile
 	public HashSet<TileNeightbourPos> OpenPos { get; private set; } // Indexes list of slope neighbours opened
 
 	/// <summary>
-	/// Expected to hold 18 entries: 0-8 the 3x3 ring on this level with 4 as the cell itself, 9-17
-	/// the slope cells; entries may be null.
+	/// Holds LevelEditor.NeighbourCount entries in the slot layout that LevelEditor.GetTileNeighbours
+	/// fills; entries may be null.
 	/// </summary>
 	public LevelTile[] neighbours { get; set; } // Neighbours tile list
 
@@ -546,7 +546,7 @@ public class LevelTile
 		// Get
 		if (prefab != null) {
 			// Instantiate
-			objTile = Object.Instantiate(prefab, position, Quaternion.Euler(0.0f, rotTile, 0.0f)) as GameObject;
+			objTile = Object.Instantiate(prefab, position, Quaternion.Euler(0.0f, rotTile, 0.0f));
 			// Naming the copy after its prefab keeps the "(Clone)" suffix out of the hierarchy.
 			objTile.name = prefab.name;
 			objTile.transform.parent = parent;
@@ -670,7 +670,7 @@ public class LevelTile
 			this.rotObj = rotObj;
 
 			// Instantiate
-			objObj = Object.Instantiate(prefab, position, Quaternion.Euler(0.0f, rotObj, 0.0f)) as GameObject;
+			objObj = Object.Instantiate(prefab, position, Quaternion.Euler(0.0f, rotObj, 0.0f));
 			objObj.name = prefab.name;
 			objObj.transform.parent = parent;
 		}
@@ -719,25 +719,25 @@ public class LevelTile
 			return null;
 		}
 
-		Byte4[] nd = null;
+		Byte4[] neighbourData = null;
 
 		// Save neighbours
 		if (neighbours != null && neighbours.Length > 0) {
 			// Only non-null neighbours are stored; w keeps each one's slot index so the array can
 			// be rebuilt in order.
-			nd = new Byte4[neighbours.Count(n => n != null)];
+			neighbourData = new Byte4[neighbours.Count(n => n != null)];
 			// Save neighbour pos
-			byte ind = 0; byte ndd = 0;
-			for (; ind < neighbours.Length; ++ind) {
-				LevelTile n = neighbours[ind];
+			byte slot = 0; byte dataIndex = 0;
+			for (; slot < neighbours.Length; ++slot) {
+				LevelTile n = neighbours[slot];
 				if (n == null) {
 					continue;
 				}
-				nd[ndd++] = new Byte4 {
+				neighbourData[dataIndex++] = new Byte4 {
 					x = (byte)n.posX,
 					y = (byte)n.posY,
 					z = (byte)n.posZ,
-					w = ind
+					w = slot
 				};
 			}
 		}
@@ -757,7 +757,7 @@ public class LevelTile
 			rt = rotTile,
 			ro = rotObj,
 			op = ((OpenPos != null && OpenPos.Count > 0) ? OpenPos.Select(o => (byte)o).ToArray() : null),
-			n = nd
+			n = neighbourData
 		};
 	}
 
