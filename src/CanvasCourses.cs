@@ -21,7 +21,7 @@ public class CanvasCourses : MonoBehaviour {
 
     private int selectedCourse;
     private int maxCourses;
-    private bool popupHidden;
+    private bool popupOpen;
     private readonly string separator = "/";
     private void Awake() {
         GameManager.Initialize();
@@ -48,11 +48,11 @@ public class CanvasCourses : MonoBehaviour {
             ScrollRight();
         }
         // Refreshes the page once when a popup closes, so an unlock made inside it shows up.
-        if(Popup.activePopup != null && popupHidden == false) {
-            popupHidden = true;
-        } else if(Popup.activePopup == null && popupHidden == true) {
+        if(Popup.activePopup != null && popupOpen == false) {
+            popupOpen = true;
+        } else if(Popup.activePopup == null && popupOpen == true) {
             UpdateLevels();
-            popupHidden = false;
+            popupOpen = false;
         }
     }
     public void ScrollLeft() {
@@ -95,66 +95,66 @@ public class CanvasCourses : MonoBehaviour {
         return selectedCourse < maxCourses;
     }
     private void UpdateLeftButton() {
-        bool state = CanScrollLeft();
+        bool canScrollLeft = CanScrollLeft();
         // Only toggles on a change, so the alpha writes are not repeated on every page.
-        if (animatedButtonPrev.interactable != false && state == false) {
+        if (animatedButtonPrev.interactable != false && canScrollLeft == false) {
             DisablePrevButton();
-        } else if (animatedButtonPrev.interactable != true && state == true) {
+        } else if (animatedButtonPrev.interactable != true && canScrollLeft == true) {
             EnablePrevButton();
         }
     }
     private void UpdateRightButton() {
-        bool state = CanScrollRight();
-        if (animatedButtonNext.interactable != false && state == false) {
+        bool canScrollRight = CanScrollRight();
+        if (animatedButtonNext.interactable != false && canScrollRight == false) {
             DisableNextButton();
-        } else if(animatedButtonNext.interactable != true && state == true) {
+        } else if(animatedButtonNext.interactable != true && canScrollRight == true) {
             EnableNextButton();
         }
     }
     private void EnablePrevButton() {
         // Relies on child Image order: index 1 is dimmed to a faint alpha when disabled, index 0
         // is hidden.
-        Image iconBest = buttonPrev.GetComponentsInChildren<Image>()[1];
-        Color colorBest = iconBest.color;
-        colorBest.a = 1;
-        iconBest.color = colorBest;
-        Image iconSecond = buttonPrev.GetComponentsInChildren<Image>()[0];
-        Color colorSecond = iconSecond.color;
-        colorSecond.a = 1;
-        iconSecond.color = colorSecond;
+        Image icon1 = buttonPrev.GetComponentsInChildren<Image>()[1];
+        Color iconColor1 = icon1.color;
+        iconColor1.a = 1;
+        icon1.color = iconColor1;
+        Image icon0 = buttonPrev.GetComponentsInChildren<Image>()[0];
+        Color iconColor0 = icon0.color;
+        iconColor0.a = 1;
+        icon0.color = iconColor0;
         animatedButtonPrev.interactable = true;
     }
     private void DisablePrevButton() {
-        Image iconBest = buttonPrev.GetComponentsInChildren<Image>()[1];
-        Color colorBest = iconBest.color;
-        colorBest.a = 40f / 255f;
-        iconBest.color = colorBest;
-        Image iconSecond = buttonPrev.GetComponentsInChildren<Image>()[0];
-        Color colorSecond = iconSecond.color;
-        colorSecond.a = 0;
-        iconSecond.color = colorSecond;
+        Image icon1 = buttonPrev.GetComponentsInChildren<Image>()[1];
+        Color iconColor1 = icon1.color;
+        iconColor1.a = 40f / 255f;
+        icon1.color = iconColor1;
+        Image icon0 = buttonPrev.GetComponentsInChildren<Image>()[0];
+        Color iconColor0 = icon0.color;
+        iconColor0.a = 0;
+        icon0.color = iconColor0;
         animatedButtonPrev.interactable = false;
     }
     private void EnableNextButton() {
-        Image iconBest = buttonNext.GetComponentsInChildren<Image>()[1];
-        Color colorBest = iconBest.color;
-        colorBest.a = 1;
-        iconBest.color = colorBest;
-        Image iconSecond = buttonNext.GetComponentsInChildren<Image>()[0];
-        Color colorSecond = iconSecond.color;
-        colorSecond.a = 1;
-        iconSecond.color = colorSecond;
+        Image icon1 = buttonNext.GetComponentsInChildren<Image>()[1];
+        Color iconColor1 = icon1.color;
+        iconColor1.a = 1;
+        icon1.color = iconColor1;
+        Image icon0 = buttonNext.GetComponentsInChildren<Image>()[0];
+        Color iconColor0 = icon0.color;
+        iconColor0.a = 1;
+        icon0.color = iconColor0;
         animatedButtonNext.interactable = true;
     }
     private void DisableNextButton() {
-        Image iconBest = buttonNext.GetComponentsInChildren<Image>()[1];
-        Color colorBest = iconBest.color;
-        colorBest.a = 40f / 255f;
-        iconBest.color = colorBest;
-        Image iconSecond = buttonNext.GetComponentsInChildren<Image>()[0];
-        Color colorSecond = iconSecond.color;
-        colorSecond.a = 0;
-        iconSecond.color = colorSecond;
+        Image icon1 = buttonNext.GetComponentsInChildren<Image>()[1];
+        Color iconColor1 = icon1.color;
+        iconColor1.a = 40f / 255f;
+        icon1.color = iconColor1;
+        Image icon0 = buttonNext.GetComponentsInChildren<Image>()[0];
+        Color iconColor0 = icon0.color;
+        iconColor0.a = 0;
+        icon0.color = iconColor0;
         animatedButtonNext.interactable = false;
     }
 }

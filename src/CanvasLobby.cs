@@ -112,7 +112,7 @@ public class CanvasLobby : MonoBehaviour
         int skinId = PlayerPrefs.GetInt(PlayerPrefKeys.SkinId + "_" + index);
 
         var prefab = playerPrefabs[buddyId];
-        var spawned = Instantiate(prefab, prefab.transform.position, prefab.transform.transform.rotation) as GameObject;
+        var spawned = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation);
 
         var customizer = spawned.GetComponent<PlayerCustomizer>();
         // Each player gets its own layer, "Player1" to "Player4", so that layer must exist in the
@@ -165,13 +165,13 @@ public class CanvasLobby : MonoBehaviour
 
     void UpdateRightButton()
     {
-        bool canScrollLeft = CanScrollRight();
+        bool canScrollRight = CanScrollRight();
 
-        if (animatedButtonNext.interactable && canScrollLeft == false)
+        if (animatedButtonNext.interactable && canScrollRight == false)
         {
             DisableNextButton();
         }
-        else if (!animatedButtonNext.interactable && canScrollLeft == true)
+        else if (!animatedButtonNext.interactable && canScrollRight == true)
         {
             EnableNextButton();
         }

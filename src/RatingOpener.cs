@@ -24,10 +24,10 @@ public class RatingOpener : MonoBehaviour
         yield return new WaitForSeconds(delay);
 
         int ratingOpens = PlayerPrefs.GetInt(PlayerPrefKeys.RatingOpens);
-        int ratingactions = PlayerPrefs.GetInt(PlayerPrefKeys.RatingActions);
+        int ratingActions = PlayerPrefs.GetInt(PlayerPrefKeys.RatingActions);
         if (PlayerPrefs.GetInt(PlayerPrefKeys.Rated) == 0 &&
             ratingOpens < limitOpens &&
-            ratingactions > 0 && ratingactions % limitActions == 0)
+            ratingActions > 0 && ratingActions % limitActions == 0)
         {
             PlayerPrefs.SetInt(PlayerPrefKeys.RatingOpens, ratingOpens + 1);
             PlayerPrefs.Save();

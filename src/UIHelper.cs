@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class UIHelper {
 
-	// Find a Component and retyr it by name
+	// Find a Component and return it by name
 	public static T FindComponent<T>(string name) {
 		// GameObject.Find returns only active objects, so inactive ones yield default here.
 		GameObject obj = GameObject.Find (name);
@@ -14,7 +14,7 @@ public class UIHelper {
 		return obj.GetComponent<T>();
 	}
 
-	// Find a Component and retyr it by name (Array <T>)
+	// Find a Component and return it by name (Array <T>)
 	public static T[] FindComponents<T>(string name) {
 		GameObject obj = GameObject.Find (name);
 		// Returns null, not an empty array, when no object has this name.
@@ -31,7 +31,7 @@ public class UIHelper {
 		return obj.GetComponentInChildren<T>();
 	}
 
-	// Find a Component and retyr it by name (Array <T>)
+	// Find a Component and return it by name (Array <T>)
 	public static T[] FindComponentsInChildren<T>(string name) {
 		// Returns null when the name is not found; callers must check before iterating.
 		GameObject obj = GameObject.Find (name);

@@ -11,9 +11,7 @@ public class UrlMultiButton : UrlButton
 
 	public override void Open()
 	{
-		string url = null;
-
-		url = urlAndroid;
+		string url = urlAndroid;
 
 		// An empty Android link opens nothing instead of passing a blank URL on.
 		if( string.IsNullOrEmpty(url) ) return;
