@@ -16,25 +16,25 @@ public class AnnouncerController : MonoBehaviour
 
     public void Announce(int par, int strokes)
     {
-        AudioClip[] sfxSource = null;
+        AudioClip[] sfx = null;
 
         switch (type)
         {
             case AnnouncerType.Benjamin:
-                sfxSource = maleSfx;
+                sfx = maleSfx;
                 break;
             case AnnouncerType.Zira:
-                sfxSource = femaleSfx;
+                sfx = femaleSfx;
                 break;
             // Any other announcer type uses the female clips.
             default:
-                sfxSource = femaleSfx;
+                sfx = femaleSfx;
                 break;
         }
         // Slot 4 is par, and each stroke over or under moves one slot, clamped to the array ends.
         // For example, par 4 with 6 strokes gives slot 6.
-        int i = Mathf.Clamp(4 + strokes - par, 0, sfxSource.Length-1);
-        PlaySfx(sfxSource[i]);
+        int i = Mathf.Clamp(4 + strokes - par, 0, sfx.Length-1);
+        PlaySfx(sfx[i]);
     }
 
     private void PlaySfx(AudioClip clip, float volumeScale = 1)

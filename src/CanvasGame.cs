@@ -136,12 +136,12 @@ public class CanvasGame : MonoBehaviour {
         cameraController.ZoomOut();
     }
     public void Announce(int par, int strokes) {
-        int wordIndex = strokes - par;
+        int strokesOverPar = strokes - par;
         // Clamped at both ends, so 3 under par reads "Condor" and anything worse than 5 over reads
         // "Bogey 5".
-        int index = Mathf.Clamp(4 + wordIndex, 0, announcerTexts.Length - 1);
+        int index = Mathf.Clamp(4 + strokesOverPar, 0, announcerTexts.Length - 1);
         // The signed format turns the difference into "+2", "-1" or "0".
-        string message = string.Format("{2} " + formatColor, CalculateColor(par, strokes), (wordIndex).ToString("+#;-#;0"), announcerTexts[index]);
+        string message = string.Format("{2} " + formatColor, CalculateColor(par, strokes), strokesOverPar.ToString("+#;-#;0"), announcerTexts[index]);
         Announce(message, 2f);
     }
     public void Announce(string message, float delay) {

@@ -181,7 +181,7 @@ public class CanvasLevelWin : CanvasLevel
             { "level_id", level.id },
             { "strokes", totalStrokes / (float)GameManager.levelStatistics.players.Length },
             { "falls", totalFalls / (float)GameManager.levelStatistics.players.Length },
-            { "time", time / (float)GameManager.levelStatistics.players.Length }
+            { "time", time / GameManager.levelStatistics.players.Length }
         };
         AnalyticsManager.SendCustomEvent("LevelCompleted", afterGameEventData);
     }

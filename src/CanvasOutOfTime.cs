@@ -98,20 +98,20 @@ public class CanvasOutOfTime : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        GameController gameManager = UIHelper.FindComponent<GameController>("GameController");
-        if (gameManager != null)
+        GameController gameController = UIHelper.FindComponent<GameController>("GameController");
+        if (gameController != null)
         {
-            gameManager.Pause();
+            gameController.Pause();
         }
     }
 
     void OnDisable()
     {
-        GameController gameManager = UIHelper.FindComponent<GameController>("GameController");
-        if (gameManager != null)
+        GameController gameController = UIHelper.FindComponent<GameController>("GameController");
+        if (gameController != null)
         {
             // The flag tells the controller whether play goes on or the scene ends.
-            gameManager.Resume(sceneTransition);
+            gameController.Resume(sceneTransition);
         }
 
         if (sceneTransition)

@@ -45,11 +45,11 @@ public class FlagController : MonoBehaviour
         bool up = count > 0;
         if (up && flag.localPosition.y < heightMax || !up && flag.localPosition.y > heightMin)
         {
-            Vector3 xform = flag.localPosition;
+            Vector3 position = flag.localPosition;
             // Exponential approach, so the flag slows as it nears the target and only gets within
             // a small margin of it.
-            xform.y = Mathf.Lerp(flag.localPosition.y, up ? heightMax : heightMin, Time.deltaTime * smooth);
-            flag.localPosition = xform;
+            position.y = Mathf.Lerp(flag.localPosition.y, up ? heightMax : heightMin, Time.deltaTime * smooth);
+            flag.localPosition = position;
         }
     }
     #endregion
